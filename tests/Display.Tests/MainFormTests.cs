@@ -1,33 +1,206 @@
+using System;
+using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Display;
+using EaiPortDll;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Display.Tests
 {
-    public class MainFormTests
+    public class MainFormTests : IDisposable
     {
-        static T Field<T>(object owner, string name)
+        const BindingFlags Members = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        readonly MainForm form = new MainForm();
+
+        public MainFormTests()
         {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+            form.Show();
+            Application.DoEvents();
+        }
+
+        public void Dispose()
+        {
+            form.Close();
+        }
+
+        T Field<T>(string name)
+        {
+            return (T)typeof(MainForm).GetField(name, Members).GetValue(form);
+        }
+
+        object Call(string name, params object[] arguments)
+        {
+            return typeof(MainForm).GetMethod(name, Members).Invoke(form, arguments);
+        }
+
+        void ConnectOverUsbHid()
+        {
+            Field<Button>("ButtonEnableDisable").PerformClick();
+            Assert.Equal("Disable", Field<Button>("ButtonEnableDisable").Text);
+        }
+
+        // A second client of the stand-in server, beside the form's own connection.
+        static EaiPortServer SecondClient()
+        {
+            var client = new EaiPortServer();
+            byte programId = 9;
+            Assert.Equal(0u, client.Connect("SecondClient", ref programId));
+            return client;
         }
 
         [Fact]
         public void StartShowsTheDevicePanelWithReadAndWriteDisabled()
         {
-            using (var form = new MainForm())
-            {
-                form.Show();
-                Application.DoEvents();
+            Assert.Equal("GUI snapshot tool", form.Text);
+            Assert.True(Field<GroupBox>("DeviceInterfaceControl").Visible);
+            Assert.False(Field<Button>("Disp_ReadFromScreen").Enabled);
+            Assert.False(Field<Button>("Disp_WriteToScreen").Enabled);
+        }
 
-                Assert.Equal("GUI snapshot tool", form.Text);
-                Assert.True(Field<GroupBox>(form, "DeviceInterfaceControl").Visible);
-                Assert.False(Field<Button>(form, "Disp_ReadFromScreen").Enabled);
-                Assert.False(Field<Button>(form, "Disp_WriteToScreen").Enabled);
-                form.Close();
+        [Fact]
+        public void ConnectOverUsbHidEnablesReadingAndWriting()
+        {
+            ConnectOverUsbHid();
+
+            Assert.Equal(Color.Green, Field<PictureBox>("StateColor").BackColor);
+            Assert.True(Field<Button>("Disp_ReadFromScreen").Enabled);
+            Assert.True(Field<Button>("Disp_WriteToScreen").Enabled);
+            Assert.Equal("Resolution: 240 x 320", Field<ToolStripStatusLabel>("toolStripStatusLabel1").Text);
+        }
+
+        [Fact]
+        public void ConnectOverUartSetsPortAndBaudRate()
+        {
+            var ports = Field<ComboBox>("ComPortsBox");
+            ports.Items.Add("COM3");
+            ports.SelectedItem = "COM3";
+            Field<RadioButton>("radioButton_UARTDongle").Checked = true;
+            Field<Button>("ButtonEnableDisable").PerformClick();
+
+            var parameters = new EaiPortServer.RepsTlParametersType();
+            uint type = 0;
+            Assert.Equal(0u, Field<EaiPortServer>("m_Eai").GetTransportLayer(ref parameters, ref type));
+            Assert.Equal((uint)EaiPortServer.RepsTlIdEnum.TLTYPE_UART, type);
+            Assert.Equal(115200u, parameters.UartCfg.BaudRate);
+            Assert.Equal(3u, parameters.UartCfg.Port);
+        }
+
+        [Fact]
+        public void ConnectWithoutRepsFindsNoServer()
+        {
+            string reps = Environment.GetEnvironmentVariable("REPS");
+            Environment.SetEnvironmentVariable("REPS", null);
+            try
+            {
+                var eai = new EaiPortServer();
+                byte programId = 1;
+                Assert.Equal((uint)EaiPortServer.RepsErrorType.REPS_ERROR_SERVER_NOT_FOUND, eai.Connect("AlvovikEaiPortServerUSB_HID", ref programId));
+                Assert.False(eai.Connected());
             }
+            finally
+            {
+                Environment.SetEnvironmentVariable("REPS", reps);
+            }
+        }
+
+        [Theory]
+        [InlineData(4, "Enable", "Red", "Reading screen data is not enabled")]
+        [InlineData(0, "Connect to target", "Yellow", "The handset is in an unknown state.")]
+        public void SerialRamStatusShowsOnThePanel(byte config, string button, string colour, string info)
+        {
+            Call("OnDataReceivedEvent", form, new byte[] { 0x32, 0x92, 0, config });
+
+            Assert.Equal(button, Field<Button>("ButtonEnableDisable").Text);
+            Assert.Equal(Color.FromName(colour), Field<PictureBox>("StateColor").BackColor);
+            Assert.StartsWith(info, Field<TextBox>("SerialRamInfoBox").Text);
+            Assert.False(Field<Button>("Disp_ReadFromScreen").Enabled);
+        }
+
+        [Fact]
+        public void SerialRamNotEnabledHidesThePanelAndEnablesReadAndWrite()
+        {
+            Call("OnDataReceivedEvent", form, new byte[] { 0x32, 0x92, 0, 5 });
+
+            Assert.False(Field<GroupBox>("DeviceInterfaceControl").Visible);
+            Assert.True(Field<Button>("Disp_ReadFromScreen").Enabled);
+            Assert.True(Field<Button>("Disp_WriteToScreen").Enabled);
+        }
+
+        // The handset's pixels of rows y1 to y2, as its reply to a read packet request gives them.
+        static byte[] HandsetRows(EaiPortServer client, ushort y1, ushort y2)
+        {
+            byte[] request = { 9, 0x45, 0x29, 0x92, 0, 0, (byte)y1, 0, 239, 0, (byte)y2, 0 };
+            byte[] reply = new byte[1024];
+            int size;
+            Assert.Equal(0u, client.SendPacketQuery(200, request, (uint)request.Length, 0x922A, reply, out size));
+            byte[] pixels = new byte[size - 13];
+            Array.Copy(reply, 13, pixels, 0, pixels.Length);
+            return pixels;
+        }
+
+        [Fact]
+        public void ReadScreenCopiesTheHandsetsRowsIntoTheFrame()
+        {
+            ConnectOverUsbHid();
+            Field<Button>("Disp_ReadFromScreen").PerformClick();
+
+            byte[] frame = Field<byte[]>("TargetBitmapdata");
+            Assert.Equal(240 * 320 * 2, frame.Length);
+            Assert.False(Field<Button>("Disp_ReadFromScreen").Enabled);
+            Assert.False(Field<Button>("Disp_WriteToScreen").Enabled);
+
+            // Each tick requests two rows; the preview that follows throws under Mono's libgdiplus.
+            Record.Exception(() => Call("Disp_CommunicationTimerTimeoutRx", form, EventArgs.Empty));
+            Record.Exception(() => Call("Disp_CommunicationTimerTimeoutRx", form, EventArgs.Empty));
+
+            var client = SecondClient();
+            Assert.Equal(HandsetRows(client, 0, 1), new ArraySegment<byte>(frame, 0, 960));
+            Assert.Equal(HandsetRows(client, 2, 3), new ArraySegment<byte>(frame, 960, 960));
+            Assert.Equal(4 * 240, Field<int>("iPictureIndex"));
+        }
+
+        [Fact]
+        public void WriteImagePreparesOneRowAPacket()
+        {
+            ConnectOverUsbHid();
+            typeof(MainForm).GetField("bitmapData", Members).SetValue(form, new byte[54 + 240 * 320 * 2]);
+            typeof(MainForm).GetField("image2", Members).SetValue(form, new Bitmap(240, 320));
+
+            // The file dialog is cancelled, so the image loaded before is written.
+            var cancel = new Timer { Interval = 200 };
+            cancel.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(open => open != form).ToList()
+                .ForEach(open => open.DialogResult = DialogResult.Cancel);
+            cancel.Start();
+            Field<Button>("Disp_WriteToScreen").PerformClick();
+            cancel.Dispose();
+
+            Assert.True(form.WritePictureActive);
+            Assert.Equal(480, Field<int>("ImageTxDataBufSize"));
+            Assert.Equal(320, Field<ToolStripProgressBar>("toolStripProgressBar1").Maximum);
+            Assert.False(Field<Button>("Disp_WriteToScreen").Enabled);
+        }
+
+        [Fact]
+        public void AbortWhileIdleDisconnectsAndClosingStopsTheServer()
+        {
+            ConnectOverUsbHid();
+            var client = SecondClient();
+            Field<Button>("Abort").PerformClick();
+
+            Assert.True(Field<GroupBox>("DeviceInterfaceControl").Visible);
+            Assert.False(Field<Button>("Disp_ReadFromScreen").Enabled);
+            Assert.False(Field<Button>("Disp_WriteToScreen").Enabled);
+            Assert.Equal("Unknown resolution", Field<ToolStripStatusLabel>("toolStripStatusLabel1").Text);
+            Assert.Equal(5u, client.TestTargetConnection(100));
+
+            ConnectOverUsbHid();
+            client = SecondClient();
+            form.Close();
+            Assert.Equal(5u, client.TestTargetConnection(100));
         }
     }
 }
