@@ -1241,12 +1241,14 @@ namespace EaiPortDll
                                        (uint)RepsTlParameters[14] << 16 | (uint)RepsTlParameters[15] << 24;
                 parm.UartCfg.RetransmitTimeout = (uint)RepsTlParameters[16] | (uint)RepsTlParameters[17] << 8 |
                                         (uint)RepsTlParameters[18] << 16 | (uint)RepsTlParameters[19] << 24;
-                parm.UartCfg.SingleWire = (uint)RepsTlParameters[20] | (uint)RepsTlParameters[21] << 8 |
-                                           (uint)RepsTlParameters[22] << 16 | (uint)RepsTlParameters[23] << 24;
-                parm.UartCfg.WindowBasedFlowControl = (uint)RepsTlParameters[24] | (uint)RepsTlParameters[25] << 8 |
-                                                       (uint)RepsTlParameters[26] << 16 | (uint)RepsTlParameters[27] << 24;
-                parm.ClientPid = (uint)RepsTlParameters[28] | (uint)RepsTlParameters[29] << 8 |
-                                 (uint)RepsTlParameters[30] << 16 | (uint)RepsTlParameters[31] << 24;
+                parm.UartCfg.RetransmitCount = (uint)RepsTlParameters[20] | (uint)RepsTlParameters[21] << 8 |
+                                        (uint)RepsTlParameters[22] << 16 | (uint)RepsTlParameters[23] << 24;
+                parm.UartCfg.SingleWire = (uint)RepsTlParameters[24] | (uint)RepsTlParameters[25] << 8 |
+                                           (uint)RepsTlParameters[26] << 16 | (uint)RepsTlParameters[27] << 24;
+                parm.UartCfg.WindowBasedFlowControl = (uint)RepsTlParameters[28] | (uint)RepsTlParameters[29] << 8 |
+                                                       (uint)RepsTlParameters[30] << 16 | (uint)RepsTlParameters[31] << 24;
+                parm.ClientPid = (uint)RepsTlParameters[32] | (uint)RepsTlParameters[33] << 8 |
+                                 (uint)RepsTlParameters[34] << 16 | (uint)RepsTlParameters[35] << 24;
 
                 // The socket address bytes start at offset 36: 32 bytes of UartCfg plus 4 bytes of
                 // ClientPid.
