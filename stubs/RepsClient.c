@@ -250,6 +250,19 @@ static uint32_t clip(uint8_t *rectangle)
     return x1 > x2 || y1 > y2 ? 0 : (uint32_t)(x2 - x1 + 1) * (y2 - y1 + 1);
 }
 
+/* Copies count pixels of the rectangle, row by row, from the screen into data, or into the screen from data. */
+static void copy_pixels(const uint8_t *rectangle, uint32_t count, uint8_t *data, int into_screen)
+{
+    uint32_t i = 0, x, y;
+
+    for (y = get16(rectangle + 2); i < count * 2 && y <= get16(rectangle + 6); y++)
+        for (x = get16(rectangle); i < count * 2 && x <= get16(rectangle + 4); x++, i += 2)
+            if (into_screen)
+                screen[y][x] = get16(data + i);
+            else
+                put16(data + i, screen[y][x]);
+}
+
 /*
  * The handset: answers a packet of MainForm's shape (program id, task, primitive low and high
  * byte, payload) with a reply of the same shape in reply; gives the reply's length, or 0 when it
@@ -258,7 +271,7 @@ static uint32_t clip(uint8_t *rectangle)
 static uint32_t handset(const struct connection *c, const uint8_t *packet, uint32_t size, uint8_t *reply)
 {
     uint16_t primitive;
-    uint32_t count, i, x, y;
+    uint32_t count;
     uint8_t *rectangle = reply + 5;
 
     if (!screen_ready)
@@ -307,9 +320,7 @@ static uint32_t handset(const struct connection *c, const uint8_t *packet, uint3
             put16(rectangle + 6, get16(rectangle + 2) + MAX_BYTES_DATA_BUFFER / (count * 2) - 1);
             count = clip(rectangle);
         }
-        for (i = 0, y = get16(rectangle + 2); count && y <= get16(rectangle + 6); y++)
-            for (x = get16(rectangle); x <= get16(rectangle + 4); x++, i += 2)
-                put16(reply + 13 + i, screen[y][x]);
+        copy_pixels(rectangle, count, reply + 13, 0);
         return 13 + count * 2;
 
     case WRITE_START_REQ:
@@ -323,9 +334,7 @@ static uint32_t handset(const struct connection *c, const uint8_t *packet, uint3
         count = clip(rectangle);
         if (count > (size - 12) / 2)
             count = (size - 12) / 2;
-        for (i = 0, y = get16(rectangle + 2); i < count * 2 && y <= get16(rectangle + 6); y++)
-            for (x = get16(rectangle); i < count * 2 && x <= get16(rectangle + 4); x++, i += 2)
-                screen[y][x] = get16(packet + 12 + i);
+        copy_pixels(rectangle, count, (uint8_t *)packet + 12, 1);
         return 13;
 
     case READ_STOP_REQ:
