@@ -47,28 +47,29 @@ static uint16_t screen[ROWS][COLS];
 static int serram_enabled = 1;
 static uint8_t memories[MEMORY_IDS][MEMORY_SIZE];
 
+/* The texts of the comments in EaiPortServer.cs, by error code. */
 static const char *error_strings[] = {
     "Success",
     "There is no data on the named pipe to be read",
-    "Program id taken",
-    "The REPS server executable was not found",
-    "Memory allocation failure",
-    "Broken IPC connection",
+    "Error due to program id taken",
+    "Unsuccessful in finding the REPS server executable",
+    "Error due to memory allocation failure",
+    "Error due to broken IPC connection",
     "The name of the REPS server is used by another application",
     "The start server name is too long",
-    "Server timeout",
-    "The dll and the server are not of the same version",
-    "The REPS server is busy",
+    "Error due to server timeout",
+    "The Dll and the server are not of same version",
+    "Error due to REPS server being busy",
     "Unsupported program id",
     "Failed to start server",
-    "The server is not responding to the stop signal",
-    "The REPS server failed to set the transport layer",
-    "The transport layer is busy and cannot be switched",
+    "The server is not responding to start signal",
+    "The REPS server fails to set the transport layer",
+    "The transport layer is busy and hence cannot be switched",
     "An invalid transport layer is requested or the transport layer is busy",
     "Failed to get the transport layer",
-    "Unable to get version because of a version length mismatch",
-    "Reason not specified",
-    "REPS dll not found"
+    "Unable to get version because version length mismatch",
+    "Error due to reason not specified",
+    "Error due to REPS dll not found"
 };
 
 static void put16(uint8_t *at, uint32_t value)
@@ -155,7 +156,7 @@ void *RepsConnectLocalAutoPid(uint8_t *error_code, const uint8_t *name, uint8_t 
 
 void *RepsConnectLocal(uint8_t *error_code, const uint8_t *name, uint8_t programid)
 {
-    if (running && pid_taken(programid)) {
+    if (pid_taken(programid)) {
         put32(error_code, PID_TAKEN);
         return NULL;
     }
@@ -172,7 +173,6 @@ void RepsDisconnect(void *ci)
 uint32_t RepsStartServer(const uint8_t *exe, const uint8_t *name, uint32_t flags)
 {
     if (!running) {
-        memset(connections, 0, sizeof connections);
         tl_type = TLTYPE_UART;
         memset(tl_parameters, 0, sizeof tl_parameters);
         running = 1;

@@ -108,7 +108,7 @@ namespace Display.Tests
         [Fact]
         public void ErrorStringAndBuildInfoComeFromTheServer()
         {
-            Assert.Equal("Server timeout", eai.GetErrorString(SERVER_TIMEOUT));
+            Assert.Equal("Error due to server timeout", eai.GetErrorString(SERVER_TIMEOUT));
             Assert.Equal("Unknown error", eai.GetErrorString(21));
             Assert.Equal(SUCCESS, eai.GetSwBuildInfo("1"));
         }
