@@ -393,11 +393,12 @@ uint32_t RepsGetPacketFromServer(void *ci, uint8_t *packet, uint8_t *size)
     return SUCCESS;
 }
 
+static const char hex_digits[] = "0123456789ABCDEF0123456789abcdef";
+
 static int hex_digit(uint8_t character)
 {
-    const char *digits = "0123456789ABCDEF0123456789abcdef";
-    const char *at = character ? strchr(digits, character) : NULL;
-    return at ? (int)(at - digits) % 16 : -1;
+    const char *at = character ? strchr(hex_digits, character) : NULL;
+    return at ? (int)(at - hex_digits) % 16 : -1;
 }
 
 uint32_t RepsStrSendPacketQuery(void *ci, uint32_t timeout, const uint8_t *text, uint16_t rx_primitive,
@@ -405,7 +406,6 @@ uint32_t RepsStrSendPacketQuery(void *ci, uint32_t timeout, const uint8_t *text,
 {
     uint8_t packet[PACKET_MAX], reply[PACKET_MAX], size[4];
     uint32_t length = 0, i, status;
-    const char *digits = "0123456789ABCDEF";
 
     for (; length < PACKET_MAX && hex_digit(text[0]) >= 0 && hex_digit(text[1]) >= 0; text += 2)
         packet[length++] = (uint8_t)(hex_digit(text[0]) * 16 + hex_digit(text[1]));
@@ -414,7 +414,7 @@ uint32_t RepsStrSendPacketQuery(void *ci, uint32_t timeout, const uint8_t *text,
         return status;
     length = get16(size);
     for (i = 0; i + 1 < rx_text_size && i < length * 2; i++)
-        rx_text[i] = (uint8_t)digits[i % 2 ? reply[i / 2] & 15 : reply[i / 2] >> 4];
+        rx_text[i] = (uint8_t)hex_digits[i % 2 ? reply[i / 2] & 15 : reply[i / 2] >> 4];
     rx_text[i] = 0;
     return SUCCESS;
 }
