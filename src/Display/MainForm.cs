@@ -255,6 +255,7 @@ namespace Display
                     {
                         image2 = image1;
                     }
+                    image.Dispose();
                     OutputTxt.AppendText("Image size:   " + image2.Size.Width + "x" + image2.Size.Height + Environment.NewLine);
                     OutputTxt.AppendText("RGB format:   " + image2.PixelFormat.ToString() + Environment.NewLine);
 
@@ -297,8 +298,9 @@ namespace Display
                 BitmapData bitmapdata = tmpImage.LockBits(new Rectangle(0, 0, tmpImage.Width, tmpImage.Height),
                     ImageLockMode.WriteOnly, tmpImage.PixelFormat);
                 Marshal.Copy(TargetBitmapdata, 0, bitmapdata.Scan0, TargetBitmapdata.Length);
-                tmpImage.Save(saveFileDialog.FileName);
                 tmpImage.UnlockBits(bitmapdata);
+                tmpImage.Save(saveFileDialog.FileName);
+                tmpImage.Dispose();
             }
             
         }
@@ -377,9 +379,7 @@ namespace Display
             ImagePropertyType.ColsResolution = (UInt16)image2.Size.Width;
             ImagePropertyType.RowsResolution = (UInt16)image2.Size.Height;
 
-            RawSerialize(ImagePropertyType);
-
-            var tmpPayLoad = new byte[1];
+            var tmpPayLoad = RawSerialize(ImagePropertyType);
 
 
             WritePictureActive = true;
@@ -680,11 +680,12 @@ namespace Display
                     BitmapData bitmapdata = tmpImage.LockBits(new Rectangle(0, 0, tmpImage.Width, tmpImage.Height),
                         ImageLockMode.WriteOnly, tmpImage.PixelFormat);
                     Marshal.Copy(TargetBitmapdata, 0, bitmapdata.Scan0, TargetBitmapdata.Length);
-                    tmpImage.Save("_tmpImageALVOVIK.bmp");
                     tmpImage.UnlockBits(bitmapdata);
+                    tmpImage.Save("_tmpImageALVOVIK.bmp");
 
                     pictureBox1.SizeMode = PictureBoxSizeMode.StretchImage;
                     pictureBox1.ClientSize = new System.Drawing.Size(tmpImage.Width, tmpImage.Height);
+                    pictureBox1.Image?.Dispose();
                     pictureBox1.Image = tmpImage;
                     pictureBox1.Visible = true;
                     pictureBox1.Update();
@@ -805,10 +806,9 @@ namespace Display
 
                 ReadScreenFromTargetToolStripMenuItem.Enabled = false;
                 WriteImageToTargetToolStripMenuItem.Enabled = false;
-                // The write packet size is one full row in bytes. TargetHorizontalResolution here
-                // comes from the last read start confirmation, so a read must have set the
-                // resolution before a write.
-                ImageTxDataBufSize = TargetHorizontalResolution * 2;
+                // The write packet size is one full row of the loaded image in bytes. This
+                // assumes an even width, so that the BMP rows carry no padding.
+                ImageTxDataBufSize = image2.Width * 2;
             }
 
 
@@ -844,16 +844,17 @@ namespace Display
             {
                 if (iPictureIndex <= (bitmapData.Length))
                 {
-                    Rectangle.X2 = Convert.ToUInt16(TargetHorizontalResolution - 1); 
+                    Rectangle.X2 = Convert.ToUInt16(image2.Width - 1); 
                     // Each write packet carries exactly one row. The source offset counts 2 bytes
                     // per pixel, so row = index / (width*2). With width 240, index 1440 gives row
                     // 3.
-                    Rectangle.Y1 = Convert.ToUInt16(iPictureIndex / (TargetHorizontalResolution * 2)); //write one line a time
+                    Rectangle.Y1 = Convert.ToUInt16(iPictureIndex / ImageTxDataBufSize); //write one line a time
                     Rectangle.X1 = Convert.ToUInt16(0);
                     Rectangle.Y2 = Convert.ToUInt16(Rectangle.Y1);
                     tmpPayLoad = RawSerialize(Rectangle);
 
-                    if (Rectangle.Y2 >= TargetVerticalResolution || (Rectangle.Y1 >= TargetVerticalResolution))
+                    // Only the rows that both the image and the screen have are written.
+                    if (Rectangle.Y2 >= Math.Min(TargetVerticalResolution, image2.Height) || (Rectangle.Y1 >= Math.Min(TargetVerticalResolution, image2.Height)))
                     {
                         Abort.Text = "Release screen";
                         Disp_WriteToScreen.Enabled = true;
@@ -875,10 +876,9 @@ namespace Display
                 }
             }
 
-            // Packets are sent only while the row is below the last row. Reaching the last row
-            // switches the Abort button to "Release screen", and the screen is released when that
-            // button is clicked.
-            if (Rectangle.Y2 < (TargetVerticalResolution - 1))
+            // The last row is sent as the others, and reaching it switches the Abort button to
+            // "Release screen". The screen is released when that button is clicked.
+            if (Rectangle.Y2 < (Math.Min(TargetVerticalResolution, image2.Height) - 1))
             {   //Stop the screen writer at the last vertical line, the screen is then released
                 if (retransmit)
                 {
@@ -891,6 +891,8 @@ namespace Display
             }
             else
             {
+                if (retransmit)
+                    DisplayMemoryTaskTx(DISPLAY_WRITE_MEMORY_PACKET_REQ, tmpData);
                 Abort.Text = "Release screen";
                 Disp_WriteToScreen.Enabled = true;
                 CommunicationTimeoutTx.Stop();
@@ -899,7 +901,7 @@ namespace Display
 
         private void UpdatePictureTo_pictureBox1(UInt16 YThreshold)
         {
-           Bitmap tmpImage = new Bitmap(TargetHorizontalResolution, TargetVerticalResolution, PixelFormat.Format16bppRgb565);
+           Bitmap tmpImage = new Bitmap(image2.Width, image2.Height, PixelFormat.Format16bppRgb565);
             BitmapData bitmapdata = tmpImage.LockBits(new Rectangle(0, 0, tmpImage.Width, tmpImage.Height),
                 ImageLockMode.WriteOnly, tmpImage.PixelFormat);
             // The last width*height*2 bytes of the BMP are the pixel rows, which are bottom-up.
@@ -950,6 +952,7 @@ namespace Display
 
             pictureBox1.SizeMode = PictureBoxSizeMode.StretchImage;
             pictureBox1.ClientSize = new System.Drawing.Size(tmpImage.Width, tmpImage.Height);
+            pictureBox1.Image?.Dispose();
             pictureBox1.Image = tmpImage;
             pictureBox1.Visible = true;
             pictureBox1.Update();
@@ -1191,10 +1194,10 @@ namespace Display
                         //This selects which setting will be used for UART port and is as such not used for USB.
                         if (radioButton_UARTDongle.Checked)
                         {
-                            // PortCfg 0 selects the dongle. With the cable option, the value read
-                            // back from the server is kept.
+                            // PortCfg 0 selects the dongle, 1 the cable.
                             RepsTlParameters.UartCfg.PortCfg = 0; // 0 for UART dongle, 1 for UART cable
                         }
+                        else RepsTlParameters.UartCfg.PortCfg = 1;
 
                         ReturnResult = m_Eai.SetTransportLayer(RepsTlParameters, ActiveFlag); //Activation of the new values... (or rollbacked if unsuccessful)
                     }

@@ -72,13 +72,16 @@ namespace Display.Tests
             Assert.Equal("Resolution: 240 x 320", Field<ToolStripStatusLabel>("toolStripStatusLabel1").Text);
         }
 
-        [Fact]
-        public void ConnectOverUartSetsPortAndBaudRate()
+        // The stand-in server starts with PortCfg 0, the dongle.
+        [Theory]
+        [InlineData("radioButton_UARTDongle", 0u)]
+        [InlineData("radioButton_UARTCable", 1u)]
+        public void ConnectOverUartSetsPortBaudRateAndCable(string option, uint portCfg)
         {
             var ports = Field<ComboBox>("ComPortsBox");
             ports.Items.Add("COM3");
             ports.SelectedItem = "COM3";
-            Field<RadioButton>("radioButton_UARTDongle").Checked = true;
+            Field<RadioButton>(option).Checked = true;
             Field<Button>("ButtonEnableDisable").PerformClick();
 
             var parameters = new EaiPortServer.RepsTlParametersType();
@@ -87,6 +90,7 @@ namespace Display.Tests
             Assert.Equal((uint)EaiPortServer.RepsTlIdEnum.TLTYPE_UART, type);
             Assert.Equal(115200u, parameters.UartCfg.BaudRate);
             Assert.Equal(3u, parameters.UartCfg.Port);
+            Assert.Equal(portCfg, parameters.UartCfg.PortCfg);
         }
 
         [Fact]
@@ -163,12 +167,16 @@ namespace Display.Tests
             Assert.Equal(4 * 240, Field<int>("iPictureIndex"));
         }
 
-        [Fact]
-        public void WriteImagePreparesOneRowAPacket()
+        // Starts writing a BMP file of the given size, whose pixel bytes count up, as if it had
+        // been loaded before; gives the file.
+        byte[] StartWriting(int width, int height)
         {
             ConnectOverUsbHid();
-            typeof(MainForm).GetField("bitmapData", Members).SetValue(form, new byte[54 + 240 * 320 * 2]);
-            typeof(MainForm).GetField("image2", Members).SetValue(form, new Bitmap(240, 320));
+            byte[] file = new byte[54 + width * height * 2];
+            for (int i = 54; i < file.Length; i++)
+                file[i] = (byte)(i * 7);
+            typeof(MainForm).GetField("bitmapData", Members).SetValue(form, file);
+            typeof(MainForm).GetField("image2", Members).SetValue(form, new Bitmap(width, height));
 
             // The file dialog is cancelled, so the image loaded before is written.
             var cancel = new Timer { Interval = 200 };
@@ -177,11 +185,35 @@ namespace Display.Tests
             cancel.Start();
             Field<Button>("Disp_WriteToScreen").PerformClick();
             cancel.Dispose();
+            return file;
+        }
 
+        [Fact]
+        public void WriteImagePreparesOneRowAPacket()
+        {
+            StartWriting(240, 320);
+
+            // The start request carries the image's rows, columns and colour depth.
+            Assert.Contains("TX: 9bytes: 0x" + Field<byte>("m_MyProgramID").ToString("X2") + "452B924001F00000",
+                Field<TextBox>("OutputTxt").Text);
             Assert.True(form.WritePictureActive);
             Assert.Equal(480, Field<int>("ImageTxDataBufSize"));
             Assert.Equal(320, Field<ToolStripProgressBar>("toolStripProgressBar1").Maximum);
             Assert.False(Field<Button>("Disp_WriteToScreen").Enabled);
+        }
+
+        [Fact]
+        public void WriteImageSendsItsLastRowInItsOwnWidth()
+        {
+            byte[] file = StartWriting(200, 200);
+
+            // All rows but the last have gone; the BMP file holds the last row first.
+            typeof(MainForm).GetField("iPictureIndex", Members).SetValue(form, 200 * 200 * 2);
+            Call("Disp_CommunicationTimerTimeoutTx", form, EventArgs.Empty);
+
+            Assert.Equal(new ArraySegment<byte>(file, 54, 400), HandsetRows(SecondClient(), 199, 199).Take(400));
+            Assert.Equal("Release screen", Field<Button>("Abort").Text);
+            Assert.False(Field<Timer>("CommunicationTimeoutTx").Enabled);
         }
 
         [Fact]
