@@ -10,7 +10,7 @@
 
 enum {
     SUCCESS = 0, NO_DATA = 1, PID_TAKEN = 2, SERVER_NOT_FOUND = 3, OUT_OF_MEMORY = 4,
-    BROKEN_CONNECTION = 5, SERVER_TIMEOUT = 8, CONNECTION_REFUSED = 10, INVALID_TL = 16,
+    BROKEN_CONNECTION = 5, SERVER_TIMEOUT = 8, CONNECTION_REFUSED = 10, UNSUPPORTED_PID = 11, INVALID_TL = 16,
     UNSPECIFIED = 19
 };
 enum { TLTYPE_DISABLED = 0, TLTYPE_UART = 1, TLTYPE_MAX = 8, TL_PARAMETERS_SIZE = 72, CLIENT_PID_OFFSET = 32 };
@@ -501,5 +501,10 @@ uint32_t RepsGetSwBuildInfo(void *ci, uint32_t timeout, uint8_t **programmer_id,
                             uint8_t **release_label)
 {
     struct connection *c;
-    return reach(ci, &c);
+    uint32_t status = reach(ci, &c);
+
+    /* The build info goes to the program id in the first byte, which must be a client's. */
+    if (status == SUCCESS && !pid_taken((*programmer_id)[0]))
+        return UNSUPPORTED_PID;
+    return status;
 }

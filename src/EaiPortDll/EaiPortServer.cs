@@ -159,8 +159,7 @@ namespace EaiPortDll
         }
 
         /// <summary>
-        /// Program id kept for GetSwBuildInfo. Connect assigns it only on the path where the server
-        /// had to be started first.
+        /// Program id recorded by Connect only on the path where the server had to be started first.
         /// </summary>
         private uint _progid_;
 
@@ -1006,7 +1005,7 @@ namespace EaiPortDll
             if (System.IO.File.Exists(m_PortServerDllName) == true)
             {
                 Byte[] Error = new Byte[4];
-                Byte[] ClientPortServerName = Encoding.GetBytes(PortServerName);
+                Byte[] ClientPortServerName = Encoding.GetBytes(PortServerName + "\0");
 
                 // The dll reports its status through the 4-byte Error buffer, which is read
                 // little-endian, and returns the handle.
@@ -1122,8 +1121,8 @@ namespace EaiPortDll
                         // The server is started from the full executable path in REPS. The client
                         // name doubles as the server's shared-memory name.
                         string PortServerPath = Environment.GetEnvironmentVariable(EAI_PORT_SERVER_ENVIRONMENT_VARIABLE);
-                        Byte[] ServerPortServerPathName = Encoding.GetBytes(PortServerPath);
-                        Byte[] ClientPortServerName = Encoding.GetBytes(PortServerName);
+                        Byte[] ServerPortServerPathName = Encoding.GetBytes(PortServerPath + "\0");
+                        Byte[] ClientPortServerName = Encoding.GetBytes(PortServerName + "\0");
                         // The server is told to read its ini file, so startup settings come from
                         // there rather than from this class.
                         uint StartFlags = (uint)RepsStartFlagsType.REPS_SF_READ_INIFILE;
@@ -1134,8 +1133,7 @@ namespace EaiPortDll
                         {
                             RetVal = OpenEaiPortServer(PortServerName, ref ProgramId);
                         }
-                        // Recorded whether or not the restart succeeded, and read later by
-                        // GetSwBuildInfo.
+                        // Recorded whether or not the restart succeeded.
                         _progid_ = ProgramId;
                     }
 
@@ -1204,7 +1202,9 @@ namespace EaiPortDll
             if (m_EaiHandler != IntPtr.Zero)
             {
                 RetVal = DllFunc_RepsStopServer(m_EaiHandler);
-                DllFunc_RepsDisconnect(m_EaiHandler);
+                // A stopped server has freed the handle; it is disconnected only when it still lives.
+                if (RetVal != (uint)RepsErrorType.REPS_ERROR_SUCCESS)
+                    DllFunc_RepsDisconnect(m_EaiHandler);
                 m_EaiHandler = IntPtr.Zero;
             }
             m_ConnectionEstablished = false;
@@ -1465,14 +1465,14 @@ namespace EaiPortDll
                 mut.WaitOne();
 
                 ASCIIEncoding Encoding = new ASCIIEncoding();
-                // GetBytes adds no terminating zero.
-                Byte[] txBytes = Encoding.GetBytes(TxStr);
+                // GetBytes adds no terminating zero, so one is appended.
+                Byte[] txBytes = Encoding.GetBytes(TxStr + "\0");
                 Byte[] RxData = new Byte[RxStrSize];
 
                 // Packet Response
                 if (DllFunc_RepsStrSendPacketQuery(m_EaiHandler, Timeout, txBytes, RxPrimitive, RxData, RxStrSize) == (uint)RepsErrorType.REPS_ERROR_SUCCESS)
                 {
-                    strData = Encoding.GetString(RxData);
+                    strData = Encoding.GetString(RxData).TrimEnd('\0');
                 }
                 mut.ReleaseMutex();
             }
@@ -1730,15 +1730,15 @@ namespace EaiPortDll
 
                 Byte[] ProIdBuff = new Byte[10];
 
-                ProIdBuff[0] = (byte)_progid_;
+                ProIdBuff[0] = m_prog_id;
 
                 ASCIIEncoding encoding = new ASCIIEncoding();
 
-                Byte[] VersionInHex = null;
-                Byte[] VersionInStr = null;
-                Byte[] LinkDate = null;
-                Byte[] RelLabelLength = null;
-                Byte[] ReleaseLabel = null;
+                Byte[] VersionInHex = new Byte[256];
+                Byte[] VersionInStr = new Byte[4];
+                Byte[] LinkDate = new Byte[5];
+                Byte[] RelLabelLength = new Byte[1];
+                Byte[] ReleaseLabel = new Byte[256];
 
                 mut.WaitOne();
 

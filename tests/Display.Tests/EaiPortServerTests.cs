@@ -68,8 +68,8 @@ namespace Display.Tests
             Assert.Equal((uint)EaiPortServer.RepsErrorType.REPS_ERROR_NO_DATA, eai.GetPacket(out size, reply));
 
             string text = programId.ToString("X2") + "0000FF";
-            Assert.Equal(text, eai.StrSendPacketQuery(200, text + "\0", 0xFF00, 64).TrimEnd('\0'));
-            Assert.Equal(text.Substring(0, 5), eai.StrSendPacketQuery(200, text + "\0", 0xFF00, 6).TrimEnd('\0'));
+            Assert.Equal(text, eai.StrSendPacketQuery(200, text, 0xFF00, 64));
+            Assert.Equal(text.Substring(0, 5), eai.StrSendPacketQuery(200, text, 0xFF00, 6));
 
             Assert.Equal(SUCCESS, eai.TestTargetConnection(100));
             Assert.Equal(SUCCESS, eai.SetTransportLayer2((uint)EaiPortServer.RepsTlIdEnum.TLTYPE_DISABLED));
@@ -111,6 +111,12 @@ namespace Display.Tests
             Assert.Equal("Error due to server timeout", eai.GetErrorString(SERVER_TIMEOUT));
             Assert.Equal("Unknown error", eai.GetErrorString(21));
             Assert.Equal(SUCCESS, eai.GetSwBuildInfo("1"));
+
+            // A client that connects to the running server asks with its own program id too.
+            var second = new EaiPortServer();
+            byte secondId = 8;
+            Assert.Equal(SUCCESS, second.Connect("EaiPortServerTests", ref secondId));
+            Assert.Equal(SUCCESS, second.GetSwBuildInfo("1"));
         }
 
         static void AssertGuarded(EaiPortServer server)
@@ -131,7 +137,7 @@ namespace Display.Tests
             Assert.Equal(SERVER_NOT_FOUND, server.MemoryWrite(0, 0, 4, bytes));
             Assert.Equal(SERVER_NOT_FOUND, server.MemorySet(0, 0, 4, 1));
             Assert.Equal(SERVER_NOT_FOUND, server.GetSwBuildInfo("1"));
-            Assert.Equal("", server.StrSendPacketQuery(200, "010000FF\0", 0xFF00, 64));
+            Assert.Equal("", server.StrSendPacketQuery(200, "010000FF", 0xFF00, 64));
             Assert.Equal("", server.GetErrorString(SERVER_TIMEOUT));
         }
 
