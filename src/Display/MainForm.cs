@@ -813,6 +813,8 @@ namespace Display
 
 
             byte[] tmpPayLoad;
+            // Only the rows that both the image and the screen have are written.
+            int rowsToWrite = Math.Min(TargetVerticalResolution, image2.Height);
 
             //Handle timeouts 
             DisplayMemoryPacketRectangleType Rectangle = new DisplayMemoryPacketRectangleType();
@@ -853,8 +855,7 @@ namespace Display
                     Rectangle.Y2 = Convert.ToUInt16(Rectangle.Y1);
                     tmpPayLoad = RawSerialize(Rectangle);
 
-                    // Only the rows that both the image and the screen have are written.
-                    if (Rectangle.Y2 >= Math.Min(TargetVerticalResolution, image2.Height) || (Rectangle.Y1 >= Math.Min(TargetVerticalResolution, image2.Height)))
+                    if (Rectangle.Y2 >= rowsToWrite || (Rectangle.Y1 >= rowsToWrite))
                     {
                         Abort.Text = "Release screen";
                         Disp_WriteToScreen.Enabled = true;
@@ -878,7 +879,7 @@ namespace Display
 
             // The last row is sent as the others, and reaching it switches the Abort button to
             // "Release screen". The screen is released when that button is clicked.
-            if (Rectangle.Y2 < (Math.Min(TargetVerticalResolution, image2.Height) - 1))
+            if (Rectangle.Y2 < (rowsToWrite - 1))
             {   //Stop the screen writer at the last vertical line, the screen is then released
                 if (retransmit)
                 {
