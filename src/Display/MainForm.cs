@@ -155,8 +155,8 @@ namespace Display
         private int TargetHorizontalResolution; //must be 256, 128, 32 or 16 
         private int TargetVerticalResolution;
         private int TargetDataBufSize;
-        private Bitmap image1;
-        private Bitmap image2;
+        private Bitmap loadedImage;
+        private Bitmap rgb565Image;
 
         private byte[] bitmapData;
         private int iPictureIndex;
@@ -234,18 +234,18 @@ namespace Display
                 {
                     //Display image attributes
                     Image image = Image.FromFile(openFileDialog.FileName);
-                    image1 = new Bitmap(openFileDialog.FileName);
-                    OutputTxt.AppendText("Image size:   " + image1.Size.Width + "x" + image1.Size.Height + Environment.NewLine);
-                    Console.WriteLine("Image size:   " + image1.Size.Width + "x" + image1.Size.Height + Environment.NewLine);                    
-                    OutputTxt.AppendText("RGB format:   " + image1.PixelFormat.ToString() + Environment.NewLine);
+                    loadedImage = new Bitmap(openFileDialog.FileName);
+                    OutputTxt.AppendText("Image size:   " + loadedImage.Size.Width + "x" + loadedImage.Size.Height + Environment.NewLine);
+                    Console.WriteLine("Image size:   " + loadedImage.Size.Width + "x" + loadedImage.Size.Height + Environment.NewLine);                    
+                    OutputTxt.AppendText("RGB format:   " + loadedImage.PixelFormat.ToString() + Environment.NewLine);
 
                     //Generate raw bitmap data vector
-                    if (image1.PixelFormat != PixelFormat.Format16bppRgb565)
+                    if (loadedImage.PixelFormat != PixelFormat.Format16bppRgb565)
                     {
                         OutputTxt.AppendText("Converting image to Format16bppRgb565 ..." + Environment.NewLine);
-                        image2 = new Bitmap(image1.Size.Width, image1.Size.Height, PixelFormat.Format16bppRgb565);
+                        rgb565Image = new Bitmap(loadedImage.Size.Width, loadedImage.Size.Height, PixelFormat.Format16bppRgb565);
                         //Convert image to Format16bppRgb565
-                        using (Graphics gr = Graphics.FromImage(image2))
+                        using (Graphics gr = Graphics.FromImage(rgb565Image))
                         {
                             gr.DrawImage(image, new Rectangle(0, 0, image.Width, image.Height));
                             gr.Dispose();
@@ -253,15 +253,15 @@ namespace Display
                     }
                     else
                     {
-                        image2 = image1;
+                        rgb565Image = loadedImage;
                     }
                     image.Dispose();
-                    OutputTxt.AppendText("Image size:   " + image2.Size.Width + "x" + image2.Size.Height + Environment.NewLine);
-                    OutputTxt.AppendText("RGB format:   " + image2.PixelFormat.ToString() + Environment.NewLine);
+                    OutputTxt.AppendText("Image size:   " + rgb565Image.Size.Width + "x" + rgb565Image.Size.Height + Environment.NewLine);
+                    OutputTxt.AppendText("RGB format:   " + rgb565Image.PixelFormat.ToString() + Environment.NewLine);
 
 
                     MemoryStream memoryStream = new MemoryStream();
-                    image2.Save(memoryStream, ImageFormat.Bmp);
+                    rgb565Image.Save(memoryStream, ImageFormat.Bmp);
 
                     // This holds the whole BMP file, header included. The write path indexes from
                     // its end to reach the pixels.
@@ -336,10 +336,10 @@ namespace Display
             }
 
             byte[] rxMessage = new byte[BYTE_BUFFER_SIZE];
-            int iPackets = 0;
+            int rxPacketSize = 0;
 
             UInt32 result =
-                m_Eai.SendPacketQuery(SEND_QUERY_TIMEOUT, primitiveToTx, (uint)primitiveToTx.Length, primitiveCfm, rxMessage, out iPackets);
+                m_Eai.SendPacketQuery(SEND_QUERY_TIMEOUT, primitiveToTx, (uint)primitiveToTx.Length, primitiveCfm, rxMessage, out rxPacketSize);
 
             // The receive handler is subscribed lazily, only once, on the first transmit.
             if (DataReceivedEvent == null)
@@ -349,9 +349,9 @@ namespace Display
             if (result == 0)
             {
                 // The first two reply bytes are skipped and the rest are handed to the receive
-                // handler, which expects the primitive ID at offset 0. iPackets is treated as the
+                // handler, which expects the primitive ID at offset 0. rxPacketSize is treated as the
                 // total reply length and must be at least 2.
-                byte[] bytes = new byte[iPackets - 2];
+                byte[] bytes = new byte[rxPacketSize - 2];
                 Array.Copy(rxMessage, 2, bytes, 0, bytes.Length);
                 DataReceivedEvent(this, bytes);
             }
@@ -376,8 +376,8 @@ namespace Display
 
             DisplayMemoryImagePropertyType ImagePropertyType = new DisplayMemoryImagePropertyType();
             ImagePropertyType.ColorDepth = 0;
-            ImagePropertyType.ColsResolution = (UInt16)image2.Size.Width;
-            ImagePropertyType.RowsResolution = (UInt16)image2.Size.Height;
+            ImagePropertyType.ColsResolution = (UInt16)rgb565Image.Size.Width;
+            ImagePropertyType.RowsResolution = (UInt16)rgb565Image.Size.Height;
 
             var tmpPayLoad = RawSerialize(ImagePropertyType);
 
@@ -808,13 +808,13 @@ namespace Display
                 WriteImageToTargetToolStripMenuItem.Enabled = false;
                 // The write packet size is one full row of the loaded image in bytes. This
                 // assumes an even width, so that the BMP rows carry no padding.
-                ImageTxDataBufSize = image2.Width * 2;
+                ImageTxDataBufSize = rgb565Image.Width * 2;
             }
 
 
             byte[] tmpPayLoad;
             // Only the rows that both the image and the screen have are written.
-            int rowsToWrite = Math.Min(TargetVerticalResolution, image2.Height);
+            int rowsToWrite = Math.Min(TargetVerticalResolution, rgb565Image.Height);
 
             //Handle timeouts 
             DisplayMemoryPacketRectangleType Rectangle = new DisplayMemoryPacketRectangleType();
@@ -846,7 +846,7 @@ namespace Display
             {
                 if (iPictureIndex <= (bitmapData.Length))
                 {
-                    Rectangle.X2 = Convert.ToUInt16(image2.Width - 1); 
+                    Rectangle.X2 = Convert.ToUInt16(rgb565Image.Width - 1); 
                     // Each write packet carries exactly one row. The source offset counts 2 bytes
                     // per pixel, so row = index / (width*2). With width 240, index 1440 gives row
                     // 3.
@@ -902,7 +902,7 @@ namespace Display
 
         private void UpdatePictureTo_pictureBox1(UInt16 YThreshold)
         {
-           Bitmap tmpImage = new Bitmap(image2.Width, image2.Height, PixelFormat.Format16bppRgb565);
+           Bitmap tmpImage = new Bitmap(rgb565Image.Width, rgb565Image.Height, PixelFormat.Format16bppRgb565);
             BitmapData bitmapdata = tmpImage.LockBits(new Rectangle(0, 0, tmpImage.Width, tmpImage.Height),
                 ImageLockMode.WriteOnly, tmpImage.PixelFormat);
             // The last width*height*2 bytes of the BMP are the pixel rows, which are bottom-up.
@@ -913,7 +913,7 @@ namespace Display
             //Dont know why, but image needs to be rotated for viewing 
             tmpImage.RotateFlip(RotateFlipType.Rotate180FlipX);
 
-            int tmpRGBThreshold = 125;
+            int brightnessOffset = 125;
             for (int ix = 0; ix < tmpImage.Width; ix++)
             {
                 for (int iy = 0; iy < tmpImage.Height; iy++)
@@ -926,16 +926,16 @@ namespace Display
                         Color color = tmpImage.GetPixel(ix, iy);
                         if (color.GetBrightness() == 1.0F)
                         {
-                            tmpRGBThreshold = -30;
+                            brightnessOffset = -30;
                         }
                         else
                         {
-                            tmpRGBThreshold = 125;
+                            brightnessOffset = 125;
                         }
 
-                        int newR = color.R + tmpRGBThreshold;
-                        int newG = color.G + tmpRGBThreshold;
-                        int newB = color.B + tmpRGBThreshold;
+                        int newR = color.R + brightnessOffset;
+                        int newG = color.G + brightnessOffset;
+                        int newB = color.B + brightnessOffset;
 
                         // Each channel is clamped to the 0..255 range. Negative results become 1
                         // rather than 0.
@@ -961,13 +961,13 @@ namespace Display
         #endregion Process
 
         #region Display and Log 
-        public delegate void function(byte[] message, uint length, string Header);
+        public delegate void OutputTxtLog_del(byte[] message, uint length, string Header);
 
         public void OutputTxtLog(byte[] message, uint length, string Header)
         {
             if (InvokeRequired)
             {
-                Invoke(new function(OutputTxtLog),
+                Invoke(new OutputTxtLog_del(OutputTxtLog),
                     new object[] { message, length, Header });
 
             }
@@ -1031,7 +1031,7 @@ namespace Display
         }
 
         #endregion
-        private void testToolStripMenuItem_Click(object sender, EventArgs e)
+        private void fileToolStripMenuItem_Click(object sender, EventArgs e)
         {
 
         }

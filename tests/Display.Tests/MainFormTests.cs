@@ -176,7 +176,7 @@ namespace Display.Tests
             for (int i = 54; i < file.Length; i++)
                 file[i] = (byte)(i * 7);
             typeof(MainForm).GetField("bitmapData", Members).SetValue(form, file);
-            typeof(MainForm).GetField("image2", Members).SetValue(form, new Bitmap(width, height));
+            typeof(MainForm).GetField("rgb565Image", Members).SetValue(form, new Bitmap(width, height));
 
             // The file dialog is cancelled, so the image loaded before is written.
             var cancel = new Timer { Interval = 200 };
