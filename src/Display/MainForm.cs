@@ -189,7 +189,6 @@ namespace Display
 
         private void MainForm_Load(object sender, EventArgs e)
         {
-            var thisprocess = Process.GetCurrentProcess().ProcessName;
             // A running port server process is detected before connecting. The user can terminate
             // it or continue.
             Process[] remoteByName = Process.GetProcessesByName("AlvovikEaiPortServer");
@@ -851,8 +850,8 @@ namespace Display
                     // per pixel, so row = index / (width*2). With width 240, index 1440 gives row
                     // 3.
                     Rectangle.Y1 = Convert.ToUInt16(iPictureIndex / ImageTxDataBufSize); //write one line a time
-                    Rectangle.X1 = Convert.ToUInt16(0);
-                    Rectangle.Y2 = Convert.ToUInt16(Rectangle.Y1);
+                    Rectangle.X1 = 0;
+                    Rectangle.Y2 = Rectangle.Y1;
                     tmpPayLoad = RawSerialize(Rectangle);
 
                     if (Rectangle.Y2 >= rowsToWrite || (Rectangle.Y1 >= rowsToWrite))
@@ -867,12 +866,12 @@ namespace Display
                     Array.Copy(tmpPayLoad, 0, tmpData, 0, tmpPayLoad.Length);
 
                     //Add image content
-                    Array.Copy(bitmapData, bitmapData.Length - (UInt32)iPictureIndex - (UInt32)ImageTxDataBufSize, tmpData, tmpPayLoad.Length, ImageTxDataBufSize);
+                    Array.Copy(bitmapData, bitmapData.Length - iPictureIndex - ImageTxDataBufSize, tmpData, tmpPayLoad.Length, ImageTxDataBufSize);
 
                     // Update write variable
                     iPictureIndex += ImageTxDataBufSize;
 
-                    toolStripProgressBar1.Value = ((Int32)Rectangle.Y2);
+                    toolStripProgressBar1.Value = Rectangle.Y2;
 
                 }
             }
@@ -946,7 +945,7 @@ namespace Display
                         if (newB < 0) newB = 1;
                         if (newB > 255) newB = 255;
 
-                        tmpImage.SetPixel(ix, iy, Color.FromArgb((byte)newR, (byte)newG, (byte)newB));
+                        tmpImage.SetPixel(ix, iy, Color.FromArgb(newR, newG, newB));
                     }
                 }
             }

@@ -808,7 +808,7 @@ namespace EaiPortDll
 
             uint pid = 0;
             // Only the owning process id is used; the returned thread id is not.
-            uint pidt = User32.GetWindowThreadProcessId(hToolbar, out pid);
+            User32.GetWindowThreadProcessId(hToolbar, out pid);
 
             IntPtr hProcess = Kernel32.OpenProcess(Kernel32.ProcessAccessFlags.All, false, (int)pid);
 
@@ -887,7 +887,7 @@ namespace EaiPortDll
             byte[] inBuffer = new byte[4096];
 
             uint pid = 0;
-            uint pidt = User32.GetWindowThreadProcessId(hToolbar, out pid);
+            User32.GetWindowThreadProcessId(hToolbar, out pid);
 
             IntPtr hProcess = Kernel32.OpenProcess(Kernel32.ProcessAccessFlags.All, false, (int)pid);
 
@@ -978,7 +978,7 @@ namespace EaiPortDll
         {
             // The value occupies bits 5 and 6 of the low PortCfg byte. For example,
             // RTS_LEVEL_MANUAL_HIGH (2) becomes 0x40.
-            byte rts = (byte)(uint)rtslvl;
+            byte rts = (byte)rtslvl;
 
             rts <<= 5;
             // 0x9F clears bits 5 and 6 only, so other PortCfg bits written earlier survive.
@@ -1252,22 +1252,22 @@ namespace EaiPortDll
 
                 // The socket address bytes start at offset 36: 32 bytes of UartCfg plus 4 bytes of
                 // ClientPid.
-                parm.SocketCfg.IP00 = (byte)RepsTlParameters[36];
-                parm.SocketCfg.IP01 = (byte)RepsTlParameters[37];
-                parm.SocketCfg.IP02 = (byte)RepsTlParameters[38];
-                parm.SocketCfg.IP03 = (byte)RepsTlParameters[39];
-                parm.SocketCfg.IP04 = (byte)RepsTlParameters[40];
-                parm.SocketCfg.IP05 = (byte)RepsTlParameters[41];
-                parm.SocketCfg.IP06 = (byte)RepsTlParameters[42];
-                parm.SocketCfg.IP07 = (byte)RepsTlParameters[43];
-                parm.SocketCfg.IP08 = (byte)RepsTlParameters[44];
-                parm.SocketCfg.IP09 = (byte)RepsTlParameters[45];
-                parm.SocketCfg.IP10 = (byte)RepsTlParameters[46];
-                parm.SocketCfg.IP11 = (byte)RepsTlParameters[47];
-                parm.SocketCfg.IP12 = (byte)RepsTlParameters[48];
-                parm.SocketCfg.IP13 = (byte)RepsTlParameters[49];
-                parm.SocketCfg.IP14 = (byte)RepsTlParameters[50];
-                parm.SocketCfg.IP15 = (byte)RepsTlParameters[51];
+                parm.SocketCfg.IP00 = RepsTlParameters[36];
+                parm.SocketCfg.IP01 = RepsTlParameters[37];
+                parm.SocketCfg.IP02 = RepsTlParameters[38];
+                parm.SocketCfg.IP03 = RepsTlParameters[39];
+                parm.SocketCfg.IP04 = RepsTlParameters[40];
+                parm.SocketCfg.IP05 = RepsTlParameters[41];
+                parm.SocketCfg.IP06 = RepsTlParameters[42];
+                parm.SocketCfg.IP07 = RepsTlParameters[43];
+                parm.SocketCfg.IP08 = RepsTlParameters[44];
+                parm.SocketCfg.IP09 = RepsTlParameters[45];
+                parm.SocketCfg.IP10 = RepsTlParameters[46];
+                parm.SocketCfg.IP11 = RepsTlParameters[47];
+                parm.SocketCfg.IP12 = RepsTlParameters[48];
+                parm.SocketCfg.IP13 = RepsTlParameters[49];
+                parm.SocketCfg.IP14 = RepsTlParameters[50];
+                parm.SocketCfg.IP15 = RepsTlParameters[51];
 
                 // The remaining socket fields follow at offsets 52, 56, 60, 64 and 68, ending at
                 // byte 71, the last byte of the 72-byte block.
@@ -1701,8 +1701,6 @@ namespace EaiPortDll
 
                 IntPtr CharData = DllFunc_RepsGetErrorString(ErrorCode);
 
-                ASCIIEncoding encoding = new ASCIIEncoding();
-
                 strError = Marshal.PtrToStringAnsi(CharData);
 
                 mut.ReleaseMutex();
@@ -1731,8 +1729,6 @@ namespace EaiPortDll
                 Byte[] ProIdBuff = new Byte[10];
 
                 ProIdBuff[0] = m_prog_id;
-
-                ASCIIEncoding encoding = new ASCIIEncoding();
 
                 Byte[] VersionInHex = new Byte[256];
                 Byte[] VersionInStr = new Byte[4];
