@@ -1203,13 +1203,13 @@ namespace Display
                     }
                     else if (TransportLayer.Equals(EaiPortDll.EaiPortServer.RepsTlIdEnum.TLTYPE_USBHID.ToString()))
                     {
-                        // USB HID reuses the parameters read back above, with active flag 7.
-                        ReturnResult = m_Eai.SetTransportLayer(RepsTlParameters, 7);
+                        // USB HID reuses the parameters read back above.
+                        ReturnResult = m_Eai.SetTransportLayer(RepsTlParameters, (uint)EaiPortDll.EaiPortServer.RepsTlIdEnum.TLTYPE_USBHID);
                     }
                     else
                     {
                         // An unknown transport name reports failure through a nonzero result.
-                        ReturnResult = 0xE;
+                        ReturnResult = (uint)EaiPortDll.EaiPortServer.RepsErrorType.REPS_ERROR_FAILED_TO_SET_TL;
                     }
                     
                     if (ReturnResult != 0)
